@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// This view adds nothing to View.
+/// </summary>
+public class DogView : View {
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This view adds nothing to View.
+/// </summary>
+public class ShovelView : View {
+
+}
