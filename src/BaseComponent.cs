@@ -144,7 +144,7 @@ public class BaseComponent : MonoBehaviour
     /// <summary>
     /// Passing false for keepUpdating also stops per-frame work in subclasses that check doUpdate.
     /// </summary>
-    public void Enable(bool flag, bool keepUpdating = true)
+    public void Enable(bool flag = true, bool keepUpdating = true)
 	{
 		isEnabled = flag;
         doUpdate = keepUpdating;

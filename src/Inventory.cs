@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The inventory bar: collected items in slots, one of which may be selected for use.
+/// </summary>
+public class Inventory : MonoBehaviour
+{
+    public static Inventory instance;
+
+    /// <summary>
+    /// Offset from one slot to the next, from the bar's own position.
+    /// </summary>
+    public Vector3 slotSpacing = new Vector3(0, -120f, 0);
+
+    private List<InventoryItem> items = new List<InventoryItem>();
+    private InventoryItem selectedItem;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// The item's icon flies from fromPosition to its slot.
+    /// </summary>
+    public void CollectItem(string itemId, Vector2 fromPosition)
+    {
+        GameObject icon = new GameObject(itemId);
+        icon.transform.SetParent(transform, false);
+        icon.transform.position = fromPosition;
+
+        InventoryItem item = icon.AddComponent<InventoryItem>();
+        item.type = itemId;
+        items.Add(item);
+
+        LeanTween.move(icon, GetSlotPosition(items.Count - 1), Config.inventoryItemCollectTime).setEaseOutCubic();
+
+        EventManager.FireInventoryEvent(EventManager.InventoryEventType.CollectItem, item);
+    }
+
+    private Vector3 GetSlotPosition(int slot)
+    {
+        return transform.position + slotSpacing * slot;
+    }
+
+    /// <summary>
+    /// The player's tap on a slot.
+    /// </summary>
+    public void SelectItem(int slot)
+    {
+        if (slot >= 0 && slot < items.Count)
+            selectedItem = items[slot];
+    }
+
+    public void DeselectItem()
+    {
+        selectedItem = null;
+    }
+
+    public string GetSelectedItemType()
+    {
+        return selectedItem == null ? null : selectedItem.type;
+    }
+
+    public int GetSlotPositionOfType(string type)
+    {
+        return items.FindIndex(item => item.type == type);
+    }
+
+    /// <summary>
+    /// The items after the removed one move up a slot.
+    /// </summary>
+    public void RemoveItemOfType(string type)
+    {
+        int slot = GetSlotPositionOfType(type);
+        if (slot == -1)
+            return;
+
+        InventoryItem item = items[slot];
+        if (item == selectedItem)
+            DeselectItem();
+
+        items.RemoveAt(slot);
+        Destroy(item.gameObject);
+
+        for (int i = slot; i < items.Count; i++)
+            LeanTween.move(items[i].gameObject, GetSlotPosition(i), Config.inventoryItemCollectTime).setEaseOutCubic();
+    }
+
+    public void Clear()
+    {
+        foreach (InventoryItem item in items)
+            Destroy(item.gameObject);
+
+        items.Clear();
+        DeselectItem();
+    }
+}
