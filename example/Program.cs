@@ -81,7 +81,7 @@ public static class Program
 
         Add<Inventory>("Inventory");
         Sounds sounds = Add<Sounds>("Sounds");
-        sounds.clips = new[] { AudioClip.Create("Click", 1, 1, 44100, false) };
+        sounds.clips = new[] { AudioClip.Create("Click", 1, 1, 44100, false), AudioClip.Create("Music", 1, 1, 44100, false) };
 
         LevelUI ui = Add<LevelUI>("LevelUI");
         ui.hud = Add<RectTransform>("Hud", ui.transform);
@@ -96,6 +96,7 @@ public static class Program
     {
         Chapter01 chapter = Add<Chapter01>("Chapter01");
         chapter.id = 1;
+        chapter.ambienceMusic = "Music";
         chapter.content = Add<Transform>("Content", chapter.transform).gameObject;
         chapter.player = Add<NavMeshAgent>("Player", chapter.content.transform).gameObject;
         chapter.player.AddComponent<PlayerMovement>();
