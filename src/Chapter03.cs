@@ -16,14 +16,15 @@ public class Chapter03 : Chapter {
             levels[0].SetCompleteState();
         }
 
+        // Started first, so the level is active when its floors feed the navigation build.
+        base.StartLevel(levelId);
+
         if (level == 3) {
             // Level 3 starts with the world already in the end pose of RotateChapter, 180 degrees
             // about X and then 90 about Y.
             world.transform.rotation = Quaternion.Euler(new Vector3(180f, 90f));
             BuildNavigation();
         }
-
-        base.StartLevel(levelId);
     }
 
 

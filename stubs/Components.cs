@@ -97,6 +97,9 @@ namespace UnityEngine
                         continue;
                     Vector3 o = go.transform.InverseTransformPoint(origin) - box.center;
                     Vector3 d = go.transform.InverseTransformPoint(origin + direction) - box.center - o;
+                    // As Unity, a ray that starts inside a collider does not hit it.
+                    if (Math.Abs(o.x) <= box.size.x / 2 && Math.Abs(o.y) <= box.size.y / 2 && Math.Abs(o.z) <= box.size.z / 2)
+                        continue;
                     float enter = 0, exit = float.MaxValue;
                     if (!Slab(o.x, d.x, box.size.x / 2, ref enter, ref exit) || !Slab(o.y, d.y, box.size.y / 2, ref enter, ref exit)
                         || !Slab(o.z, d.z, box.size.z / 2, ref enter, ref exit) || enter > nearest)

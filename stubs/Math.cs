@@ -100,15 +100,11 @@ public struct Vector3
 	public static Vector3 Project(Vector3 v, Vector3 onNormal)
 		{ float s = Dot(onNormal, onNormal); return s < Mathf.Epsilon ? zero : onNormal * (Dot(v, onNormal) / s); }
 	public static float Angle(Vector3 from, Vector3 to)
-	{
-		float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-		return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
-	}
+		{ float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude); return d < 1e-15f ? 0f : (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg; }
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static Vector3 Min(Vector3 a, Vector3 b) => new(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z));
 	public static Vector3 Max(Vector3 a, Vector3 b) => new(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z));
 	public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
-	// Mathf.SmoothDamp's spring on the whole vector.
 	public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
 	{
 		float dt = Time.deltaTime, exp = Mathf.Spring(smoothTime, dt, out float omega);
@@ -170,7 +166,7 @@ public struct Quaternion
 		return q * Axis(Math.Atan2(-Vector3.Dot(u, q * Vector3.right), Vector3.Dot(u, q * Vector3.up)) * 180 / Math.PI, Vector3.forward);
 	}
 	static float Deg(double rad) { double d = rad * 180 / Math.PI % 360; float f = (float)(d < 0 ? d + 360 : d); return f >= 360f ? 0f : f; }
-	// Angles in 0..360, Euler(eulerAngles) gives the same rotation; solved in double from the rotation matrix.
+	// 0..360 each, Euler(eulerAngles) is the same rotation; solved in double from the matrix.
 	public Vector3 eulerAngles
 	{
 		get
@@ -208,11 +204,7 @@ public struct Color
 	public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 	public static readonly Color white = new(1, 1, 1), black = new(0, 0, 0), clear = new(0, 0, 0, 0),
 		red = new(1, 0, 0), green = new(0, 1, 0), blue = new(0, 0, 1), gray = new(0.5f, 0.5f, 0.5f);
-	public static bool operator ==(Color p, Color q)
-	{
-		float dr = p.r - q.r, dg = p.g - q.g, db = p.b - q.b, da = p.a - q.a;
-		return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-	}
+	public static bool operator ==(Color p, Color q) => new Vector3(p.r - q.r, p.g - q.g, p.b - q.b).sqrMagnitude + (p.a - q.a) * (p.a - q.a) < 9.99999944E-11f;
 	public static bool operator !=(Color p, Color q) => !(p == q);
 	public override bool Equals(object o) => o is Color c && (r, g, b, a).Equals((c.r, c.g, c.b, c.a));
 	public override int GetHashCode() => HashCode.Combine(r, g, b, a);

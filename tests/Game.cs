@@ -5,6 +5,9 @@ using UnityEngine.AI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
+// The engine and the game keep static state, so tests run one after another.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Builds the game's scenes in code, as the scene files would, and starts the game through
 /// Main as the host does. Shared by all tests.
@@ -74,10 +77,12 @@ static class Game
     public static void BuildChapter(int id, int startLevel, Type levelType, Action<Level> fill)
     {
         GameObject root = new GameObject("Chapter0" + id);
-        chapter = (Chapter)root.AddComponent(id == 1 ? typeof(Chapter01) : typeof(Chapter));
+        chapter = (Chapter)root.AddComponent(id == 1 ? typeof(Chapter01) : id == 3 ? typeof(Chapter03) : typeof(Chapter));
         chapter.id = id;
         chapter.content = new GameObject("Content");
         chapter.content.transform.parent = root.transform;
+        if (chapter is Chapter03)
+            ((Chapter03)chapter).world = chapter.content;
         chapter.ambientSounds = new[] { "wind" };
         chapter.ambienceMusic = "ambience";
 
