@@ -25,7 +25,6 @@ public class CharacterTests
 	static void F(bool b) => Assert.False(b);
 	static void Eq<X>(X a, X b) => Assert.Equal(a, b);
 	static void Near(Vector3 a, Vector3 b) => Assert.True((a - b).magnitude < .01f, a + " " + b);
-
 	static int Beeps => Fx.played.Count(c => c.name == "uiBeep2");
 
 	[Fact]
