@@ -7,12 +7,6 @@ using E = BaseComponent.ComponentEventType;
 
 public class CharacterTests
 {
-	class Rec : MonoBehaviour, IComponentEventReceiver
-	{
-		public List<E> e = new List<E>();
-		public void ReceiveComponentEvent(BaseComponent c, E t, object v) { e.Add(t); }
-	}
-
 	static Inventory I => Inventory.instance;
 	static AudioSource Src(int i) => Sounds.instance.gameObject.GetComponents<AudioSource>()[i];
 	static AudioSource Fx => Src(0);
@@ -20,7 +14,7 @@ public class CharacterTests
 	static Text M => LevelUI.instance.message;
 	static string Sel => I.GetSelectedItemType();
 	static void Get(string s) => I.CollectItem(s, default);
-	static Rec R(Component p) => Game.Add<Rec>("R", p);
+	static Recorder R(Component p) => Game.Add<Recorder>("R", p);
 	static void T(bool b) => Assert.True(b);
 	static void F(bool b) => Assert.False(b);
 	static void Eq<X>(X a, X b) => Assert.Equal(a, b);
@@ -31,13 +25,13 @@ public class CharacterTests
 	public void TappedCharacterSaysItsLine()
 	{
 		Level l = Game.Boot();
-		Rec r = R(l);
+		Recorder r = R(l);
 		Game.Tap(Game.Piece<Character>("zzz", l));
 		Eq("", M.text);
 		var c = Game.Piece<Character>("mib", l, r);
 		Game.Tap(c);
 		Eq("This area is restricted.", M.text);
-		Eq(E.Action, r.e.Single());
+		Eq(E.Action, r.types.Single());
 		Engine.Run(1.8f);
 		T(M.gameObject.activeSelf);
 		Engine.Run(0.3f);
@@ -69,7 +63,7 @@ public class CharacterTests
 	public void GuardsTakeTheirItems()
 	{
 		Level l = Game.Boot();
-		Rec r = R(l);
+		Recorder r = R(l);
 		var v = Game.Add<GuardsView>("V", l);
 		Guard a = Game.Piece<Guard>("mib", v, v, r), b = Game.Piece<Guard>("b", v, v);
 		a.itemToGive = "Card"; b.itemToGive = "Coin";
@@ -77,11 +71,11 @@ public class CharacterTests
 		Get("Card"); Get("Coin");
 		I.SelectItem(1);
 		Game.Tap(a);
-		F(a.gotItem || r.e.Contains(E.Give));
+		F(a.gotItem || r.types.Contains(E.Give));
 		Eq("This area is restricted.", M.text);
 		I.SelectItem(0);
 		Game.Tap(a);
-		T(a.gotItem && !a.hintEnabled && !v.isComplete && a.state == 1 && r.e.Contains(E.Give));
+		T(a.gotItem && !a.hintEnabled && !v.isComplete && a.state == 1 && r.types.Contains(E.Give));
 		Engine.Run(1);
 		Eq("GiveObject", Played);
 		I.SelectItem(1);
@@ -109,14 +103,14 @@ public class CharacterTests
 	public void PhoneGirlSetsHintAndActs()
 	{
 		Level l = Game.Boot();
-		Rec r = R(l);
+		Recorder r = R(l);
 		var g = Game.Piece<PhoneGirl>("mib", l, r);
 		g.itemToGive = "Phone";
 		Get("Phone");
 		g.hintEnabled = false;
 		Game.Tap(g);
 		T(g.hintEnabled);
-		Eq(E.Action, r.e.Single());
+		Eq(E.Action, r.types.Single());
 		Eq("", M.text);
 		g.gotItem = true;
 		Game.Tap(g);
@@ -175,19 +169,19 @@ public class CharacterTests
 	public void ReactorActsOnItsEventAndItem()
 	{
 		Level l = Game.Boot();
-		Rec r = R(l);
+		Recorder r = R(l);
 		var x = Game.Piece<InventoryReactor>("x", l, r);
 		x.itemId = "Key";
 		Get("Nut");
-		Assert.Empty(r.e);
+		Assert.Empty(r.types);
 		Get("Key");
-		Eq(E.Action, r.e.Single());
+		Eq(E.Action, r.types.Single());
 		var k = Game.Add<InventoryItem>("k");
 		k.type = "Key";
 		EventManager.FireInventoryEvent(EventManager.InventoryEventType.Combine, k);
 		x.gameObject.SetActive(false);
 		Get("Key");
-		Assert.Single(r.e);
+		Assert.Single(r.types);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
@@ -145,4 +146,16 @@ static class Game
         Engine.Release(target.gameObject);
         Engine.Step();
     }
+}
+
+/// <summary>
+/// A listener that keeps every event it receives.
+/// </summary>
+class Recorder : MonoBehaviour, IComponentEventReceiver
+{
+    public List<(BaseComponent.ComponentEventType t, object v)> e = new List<(BaseComponent.ComponentEventType t, object v)>();
+
+    public List<BaseComponent.ComponentEventType> types { get { return e.ConvertAll(x => x.t); } }
+
+    public void ReceiveComponentEvent(BaseComponent c, BaseComponent.ComponentEventType t, object v) { e.Add((t, v)); }
 }

@@ -8,18 +8,12 @@ using TT = Touchable.TouchableType;
 
 public class PieceTests
 {
-    class Rec : MonoBehaviour, IComponentEventReceiver
-    {
-        public List<(E t, object v)> e = new List<(E t, object v)>();
-        public void ReceiveComponentEvent(BaseComponent c, E t, object v) { e.Add((t, v)); }
-    }
-
-    static Rec r;
+    static Recorder r;
 
     static Level B()
     {
         Level l = Game.Boot();
-        r = Game.Add<Rec>("R", l);
+        r = Game.Add<Recorder>("R", l);
         return l;
     }
 
