@@ -169,7 +169,7 @@ namespace UnityEngine
                     return;
                 invocations.Remove(next);
                 if (!next.target.destroyed)
-                    Call(next.target, next.method);
+                    Send(next.target, next.method);
             }
         }
 
@@ -379,13 +379,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void Send(Behaviour b, string message)
-        {
-            Call(b, message);
-        }
-
         // Finds a parameterless method by name in the class or its bases, public or not.
-        private static void Call(Behaviour b, string name)
+        internal static void Send(Behaviour b, string name)
         {
             string key = b.GetType().FullName + "." + name;
             MethodInfo method;
