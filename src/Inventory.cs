@@ -34,14 +34,14 @@ public class Inventory : MonoBehaviour
         item.type = itemId;
         items.Add(item);
 
-        LeanTween.move(icon, GetSlotPosition(items.Count - 1), Config.inventoryItemCollectTime).setEaseOutCubic();
+        FlyToSlot(items.Count - 1);
 
         EventManager.FireInventoryEvent(EventManager.InventoryEventType.CollectItem, item);
     }
 
-    private Vector3 GetSlotPosition(int slot)
+    private void FlyToSlot(int slot)
     {
-        return transform.position + slotSpacing * slot;
+        LeanTween.move(items[slot].gameObject, transform.position + slotSpacing * slot, Config.inventoryItemCollectTime).setEaseOutCubic();
     }
 
     /// <summary>
@@ -85,7 +85,7 @@ public class Inventory : MonoBehaviour
         Destroy(item.gameObject);
 
         for (int i = slot; i < items.Count; i++)
-            LeanTween.move(items[i].gameObject, GetSlotPosition(i), Config.inventoryItemCollectTime).setEaseOutCubic();
+            FlyToSlot(i);
     }
 
     public void Clear()
