@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Drag start and stop are reported, but Update never changes the angle, so progress stays as set.
+/// Turns about its hinge, the local Y axis, between startAngle and endAngle as the pointer is
+/// dragged along the screen line from startPoint to endPoint, and reports progress 0..1 as value.
 /// </summary>
 public class Door : BaseComponent
 {
@@ -21,6 +22,7 @@ public class Door : BaseComponent
     float distance;
     internal bool dragging;
     public float smoothing = 0.1f;
+    float velocity;
 
     // Use this for initialization
     internal override void Init()
@@ -38,9 +40,8 @@ public class Door : BaseComponent
         distance = direction.magnitude;
 
         startPosition = Input.mousePosition;
-        // The end point is offset by direction scaled by its own length, so it lies distance
-        // squared away in screen units.
-        endPosition = startPosition + (direction * distance);
+        // The drag line runs from the press point, as long on screen as from startPoint to endPoint.
+        endPosition = startPosition + direction;
 
         print(startPosition + ", " + endPosition);
         DispatchEvent(BaseComponent.ComponentEventType.Start);
@@ -60,8 +61,18 @@ public class Door : BaseComponent
     // Update is called once per frame
     void Update()
     {
-        if (!doUpdate)
+        if (!doUpdate || !dragging)
             return;
+
+        // The pointer's share of the screen line sets the angle; Lerp holds it within the two.
+        Vector2 line = endPosition - startPosition;
+        currentAngle = Mathf.Lerp(startAngle, endAngle, Vector2.Dot(Input.mousePosition - startPosition, line) / line.sqrMagnitude);
+
+        Vector3 angles = transform.localEulerAngles;
+        angles.y = Mathf.SmoothDamp(angles.y, angles.y + Mathf.DeltaAngle(angles.y, currentAngle), ref velocity, smoothing);
+        transform.localEulerAngles = angles;
+
+        UpdateProgress();
     }
 
     private void UpdateProgress()

@@ -53,6 +53,22 @@ public class Inventory : MonoBehaviour
             selectedItem = items[slot];
     }
 
+    /// <summary>
+    /// The player drops the selected item on the item in slot: Combine fires for each of the two,
+    /// the selected one first. The items stay; the level removes what it uses.
+    /// </summary>
+    public void CombineItem(int slot)
+    {
+        if (selectedItem == null || slot < 0 || slot >= items.Count || items[slot] == selectedItem)
+            return;
+
+        InventoryItem selected = selectedItem;
+        InventoryItem target = items[slot];
+        DeselectItem();
+        EventManager.FireInventoryEvent(EventManager.InventoryEventType.Combine, selected);
+        EventManager.FireInventoryEvent(EventManager.InventoryEventType.Combine, target);
+    }
+
     public void DeselectItem()
     {
         selectedItem = null;

@@ -146,13 +146,22 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material assigned;
+        private bool copied;
 
         public bool enabled = true;
 
+        // As in Unity, reading gives this renderer's own copy of the assigned material, made on the
+        // first read after an assignment.
         public Material material
         {
-            get { return assigned ?? (assigned = new Material()); }
-            set { assigned = value; }
+            get
+            {
+                if (!copied)
+                    assigned = assigned == null ? new Material() : new Material(assigned);
+                copied = true;
+                return assigned;
+            }
+            set { assigned = value; copied = false; }
         }
     }
 

@@ -320,14 +320,17 @@ public class Level12Tests
     {
         var l = Boot();
         var p = (Puzzle)l.views[14];
-        InventoryItem item = Game.Add<InventoryItem>("item");
-        item.type = "Other";
-        EventManager.FireInventoryEvent(EventManager.InventoryEventType.Combine, item);
         Inv.CollectItem("HintNumbersFinal12", Vector2.zero);
+        Inv.CollectItem("Other", Vector2.zero);
+        Inv.CombineItem(1);
+        Inv.SelectItem(0);
+        Inv.CombineItem(0);
+        Inv.CombineItem(2);
         Assert.False(p.canSkip || p.hintEnabled);
-        item.type = "HintNumbersFinal12";
-        EventManager.FireInventoryEvent(EventManager.InventoryEventType.Combine, item);
+        Inv.CombineItem(1);
         Assert.True(p.canSkip && p.hintEnabled);
+        Assert.Null(Inv.GetSelectedItemType());
+        Assert.Equal(1, Inv.GetSlotPositionOfType("Other"));
     }
 
     [Fact]

@@ -148,11 +148,15 @@ public class PieceTests
         Assert.False(a);
         Game.Tap(f);
         var mat = f.GetComponent<Renderer>().material;
-        Assert.Same(Main.instance.settings.fadeMaterial, mat);
+        Assert.Equal("fade", mat.name);
         Engine.Run(0.1f);
         Assert.True(f && mat.color.a > 0.1f && mat.color.a < 0.9f);
         Engine.Run(0.15f);
         Assert.False(f);
+        var g = T(TT.Normal, p => { p.fade = true; p.gameObject.AddComponent<MeshRenderer>(); });
+        Game.Tap(g);
+        Engine.Run(0.1f);
+        Assert.InRange(g.GetComponent<Renderer>().material.color.a, 0.1f, 0.9f);
     }
 
     [Fact]
@@ -320,15 +324,21 @@ public class PieceTests
     }
 
     [Fact]
-    public void DoorReportsStartStopAndStays()
+    public void DoorTurnsAsItIsDragged()
     {
         Level l = B();
-        var d = P<Door>(p => { p.startPoint = l.gameObject; p.endPoint = l.outro; });
-        Drag(d, 960, 540, 1200, 540, 0.5f);
+        var e = Game.Add<Transform>("End", l, new Vector3(2.4f, 0, 0));
+        var d = P<Door>(p => { p.startPoint = l.gameObject; p.endPoint = e.gameObject; p.endAngle = 90; });
+        Drag(d, 960, 540, 1080, 540, 1);
+        Assert.Equal(0.5f, d.progress, 2);
+        M(1300, 560);
+        Engine.Run(1);
         Engine.Release(d.gameObject);
-        Assert.Equal(new[] { E.Start, E.Stop }, r.e.ConvertAll(x => x.t));
-        Assert.True(d.transform.localPosition == Vector3.zero && d.transform.localRotation == Quaternion.identity);
-        Assert.Equal(0, d.progress);
+        Assert.Equal(1, d.progress);
+        Assert.Equal(90, d.transform.localEulerAngles.y, 1);
+        Assert.Equal(E.Start, r.e[0].t);
+        Assert.Equal(E.Stop, r.e[r.e.Count - 1].t);
+        Assert.True(r.types.FindAll(t => t == E.Update).Count > 10);
     }
 
     [Fact]
