@@ -14,10 +14,11 @@ public class Blinkable : MonoBehaviour
     
     /// <summary>
     /// Toggles the object's active state every length seconds after delay. The toggle count is
-    /// reset on each call.
+    /// reset on each call, and a blink still pending from an earlier call is dropped.
     /// </summary>
     public void Activate(float delay, bool loopForever = false, float length = 0.3f, int repeat = 6)
     {        
+        CancelInvoke("BlinkObject");
         blinkTimes = 0;
         blinkMax = repeat;
         blinkLength = length;

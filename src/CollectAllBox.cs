@@ -47,6 +47,9 @@ public class CollectAllBox : MonoBehaviour
 
     public void Show(bool instant = false, float delay = 0)
     {        
+        if (mask == null)
+            return;
+
         // Collapses the mask first, so the banner always slides from width 0, even if it was
         // already shown.
         Hide(true);

@@ -28,10 +28,10 @@ public class DragArea : BaseComponent
 
     void OnMouseUp()
     {
+        isDragging = false;
         if (Level.instance.IsPointerOverUIObject())
             return;
 
-        isDragging = false;
         DispatchEvent(BaseComponent.ComponentEventType.Stop);
 
         if (!moved)

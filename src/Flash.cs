@@ -46,6 +46,8 @@ public class Flash : MonoBehaviour
 		// once rather than fading from clear.
 		bool alreadyActive = active;
 		active = true;
+		// Stops the fade of an earlier flash, so it neither clears this one nor fires its events.
+		LeanTween.cancel(gameObject);
 		// Extra seconds added to both fade durations. It persists until the next StartFlash, e.g.
 		// 0.2 + 0.5 = 0.7 s to fade in.
 		speedAddition = addition;
@@ -65,7 +67,7 @@ public class Flash : MonoBehaviour
 		}
 		else
 		{		
-			LeanTween.value(0f, 1f, flashInSpeed + speedAddition).setOnUpdate(UpdateValue).setOnComplete(FlashInComplete).setEase(LeanTweenType.easeOutCubic);
+			LeanTween.value(gameObject, 0f, 1f, flashInSpeed + speedAddition).setOnUpdate(UpdateValue).setOnComplete(FlashInComplete).setEase(LeanTweenType.easeOutCubic);
 		}
 	}
 	
@@ -80,7 +82,7 @@ public class Flash : MonoBehaviour
 	/// </summary>
 	public void FlashOut(float delay = 0.2f)
 	{
-		LeanTween.value(1f, 0f, flashOutSpeed + speedAddition).setOnUpdate(UpdateValue).setDelay(delay).setOnComplete(FlashOutComplete).setEase(LeanTweenType.easeOutCubic);
+		LeanTween.value(gameObject, 1f, 0f, flashOutSpeed + speedAddition).setOnUpdate(UpdateValue).setDelay(delay).setOnComplete(FlashOutComplete).setEase(LeanTweenType.easeOutCubic);
 	}
 	
 	private void FlashOutComplete()

@@ -881,16 +881,15 @@ public class Level12 : Level
         // Cancels any running tween on the girl before starting the run.
         LeanTween.cancel(couchGirl.gameObject);
         SetCouchGirlRunPath();
-        // Each step's delay roughly matches the end of the previous move: 0.5, 0.5+0.9=1.4, and
-        // then 1.5. The 90° turns happen in the gaps between moves. The last two moves overlap,
-        // since the 1.3 s move starts at 2.8 s and the next starts at 3.4 s.
+        // Each step's delay roughly matches the end of the previous move: 0.5, 0.5+0.9=1.4, then
+        // 1.5, 2.8 and 4.1. The 90° turns happen in the gaps between moves.
         LeanTween.move(couchGirl.gameObject, couchGirlRunPath[0], 0.5f);
         LeanTween.rotateAroundLocal(couchGirl.gameObject, Vector3.down, 90f, 0.2f).setDelay(0.4f);
         LeanTween.move(couchGirl.gameObject, couchGirlRunPath[1], 0.9f).setDelay(0.5f);
         LeanTween.rotateAroundLocal(couchGirl.gameObject, Vector3.up, 90f, 0.2f).setDelay(1.4f);
         LeanTween.move(couchGirl.gameObject, couchGirlRunPath[2], 1.3f).setDelay(1.5f);
         LeanTween.move(couchGirl.gameObject, couchGirlRunPath[3], 1.3f).setDelay(2.8f);
-        LeanTween.move(couchGirl.gameObject, couchGirlRunPath[4], 2.2f).setDelay(3.4f).setOnComplete(DisableCouchGirl);
+        LeanTween.move(couchGirl.gameObject, couchGirlRunPath[4], 2.2f).setDelay(4.1f).setOnComplete(DisableCouchGirl);
     }
 
     private void DisableCouchGirl()

@@ -52,6 +52,9 @@ public class Rotator : BaseComponent
     {
         angleOffset = 0;
         value = targetAngle;
+        // The base pose as OnMouseDown takes it, so easing toward a target set before any press
+        // turns from here.
+        startAngle = Quaternion.Inverse(Quaternion.AngleAxis(currentAngle, axis)) * transform.localRotation;
     }
 
 	void OnMouseDown ()
@@ -77,6 +80,10 @@ public class Rotator : BaseComponent
 
 	void OnMouseUp()
 	{
+        // Skips releases that did not start a drag, such as one over UI.
+        if (!dragging)
+            return;
+
 		dragging = false;
 
         if (!string.IsNullOrEmpty(soundId))

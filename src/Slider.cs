@@ -263,7 +263,8 @@ public class Slider : BaseComponent
 	{
         // Passing false leaves the slider in the dragging state.
         dragging = !stopDragging;
-		transform.localPosition = startPosition;
+		transform.localPosition = targetPosition = startPosition;
+		progress = 0;
 		value = 0;
 	}
 

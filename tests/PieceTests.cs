@@ -224,6 +224,10 @@ public class PieceTests
         Assert.Equal(1, s.snapPositon);
         Assert.Equal(1, s.transform.localPosition.x, 2);
         Assert.True(Has(E.Snap));
+        s.ResetPosition();
+        Engine.Run(1);
+        Assert.Equal(0, s.progress);
+        Assert.Equal(0, s.transform.localPosition.x, 2);
     }
 
     [Fact]
@@ -244,10 +248,13 @@ public class PieceTests
     public void RotatorTurnsWithACircularDrag()
     {
         B();
-        var o = R();
+        var o = R(p => p.targetAngle = 45);
+        Engine.Run(2);
+        Assert.Equal(45, o.transform.localEulerAngles.z, 1);
+        r.e.Clear();
         Drag(o, 1060, 540, 960, 640, 2);
-        Assert.Equal(90, o.targetAngle, 2);
-        Assert.Equal(90, o.transform.localEulerAngles.z, 1);
+        Assert.Equal(135, o.targetAngle, 2);
+        Assert.Equal(135, o.transform.localEulerAngles.z, 1);
         Assert.True(Has(E.Start) && Has(E.Update));
     }
 
@@ -321,6 +328,16 @@ public class PieceTests
         Assert.Equal(new Vector3(600, 0, 0), r.e[2].v);
         Engine.Run(0.25f);
         Assert.Equal(new Vector3(-600, 0, 0), r.e[3].v);
+        r.e.Clear();
+        M(0, 0);
+        Engine.Press(a.gameObject);
+        var ui = Game.Add<RectTransform>("UI");
+        ui.sizeDelta = new Vector2(100, 100);
+        ui.gameObject.AddComponent<Text>();
+        Engine.Release(a.gameObject);
+        M(300, 0);
+        Engine.Step();
+        Assert.Equal(new[] { E.Start }, r.types);
     }
 
     [Fact]

@@ -133,7 +133,7 @@ public class StartTests
         Engine.Step();
         Assert.True(Tracked("LevelComplete_1"));
         Assert.Empty(Of(E.OpenLevelSelect));
-        Engine.Run(1.5f);
+        Engine.Run(0.5f);
         Assert.Single(Of(E.OpenLevelSelect));
         Assert.Equal(1, ch.levelOnFocus);
         Assert.False(ch.active);
@@ -147,7 +147,11 @@ public class StartTests
 
         EventManager.FireSystemEvent(E.BackToGame);
         Flash.instance.StartFlash(F.BackToGame);
-        Engine.Run(1.5f);
+        Engine.Run(1f);
+        Assert.Empty(Of(E.FlashOut));
+        Assert.Single(GUI.drawn);
+        Engine.Run(0.5f);
+        Assert.Equal(F.BackToGame, Of(E.FlashOut).Single());
         Assert.True(ch.active);
         Assert.Same(ch.player.transform, ch.gameCamera.target);
         Assert.True(obj.activeSelf);
