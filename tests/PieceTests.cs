@@ -30,6 +30,14 @@ public class PieceTests
     static Slider S(Action<Slider> set = null) => P<Slider>(p => { p.endPosition = new Vector3(2, 0, 0); set?.Invoke(p); });
     static Rotator R(Action<Rotator> set = null) => P<Rotator>(p => { p.axis = Vector3.forward; set?.Invoke(p); });
     static void M(float x, float y) { Input.mousePosition = new Vector3(x, y, 0); }
+    // A UI text 100 pixels wide around the screen's origin, which the pointer there is over.
+    static RectTransform UI()
+    {
+        var ui = Game.Add<RectTransform>("UI");
+        ui.sizeDelta = new Vector2(100, 100);
+        ui.gameObject.AddComponent<Text>();
+        return ui;
+    }
     static bool Has(E t, object v = null) => r.e.Exists(x => x.t == t && (v == null || v.Equals(x.v)));
     static void Drag(Component c, float x, float y, float x2, float y2, float run)
     {
@@ -171,9 +179,7 @@ public class PieceTests
         Input.touchCount = 2;
         Game.Tap(t);
         Input.touchCount = 0;
-        var ui = Game.Add<RectTransform>("UI");
-        ui.sizeDelta = new Vector2(100, 100);
-        ui.gameObject.AddComponent<Text>();
+        var ui = UI();
         Game.Tap(t);
         Assert.Empty(r.e);
         ui.gameObject.SetActive(false);
@@ -331,9 +337,7 @@ public class PieceTests
         r.e.Clear();
         M(0, 0);
         Engine.Press(a.gameObject);
-        var ui = Game.Add<RectTransform>("UI");
-        ui.sizeDelta = new Vector2(100, 100);
-        ui.gameObject.AddComponent<Text>();
+        UI();
         Engine.Release(a.gameObject);
         M(300, 0);
         Engine.Step();
