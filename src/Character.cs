@@ -77,9 +77,9 @@ public class Character : BaseComponent
 	{
 		// The text key is the component id followed by the state, so state 2 of "Guard" reads
 		// "Guard2".
-		var rText = Language.GetText (this.componentId + state);
-		if (rText != Language.NULL_TEXT)
-			LevelUI.instance.DisplayMessage (rText);
+		var text = Language.GetText (this.componentId + state);
+		if (text != Language.NULL_TEXT)
+			LevelUI.instance.DisplayMessage (text);
 	}
 
     internal void Get(string itemId)

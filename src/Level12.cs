@@ -481,15 +481,15 @@ public class Level12 : Level
         }
         else if (component.componentId == SECRET_DESK_GLIMPSE)
         {
-            CheckSecretDeskCompeted();
+            CheckSecretDeskCompleted();
         }
         else if (component.componentId == BOOK_FINAL_PAPER)
         {
-            CheckSecretDeskCompeted();
+            CheckSecretDeskCompleted();
         }
     }
 
-    private void CheckSecretDeskCompeted()
+    private void CheckSecretDeskCompleted()
     {
         secretDeskBooksDone++;
 

@@ -8,10 +8,10 @@ public class PianoPin : MonoBehaviour, IPuzzlePart {
     public Material on;
     public Material off;
 
-    private Renderer color;
+    private Renderer pinRenderer;
 
     void Start() {
-        color = GetComponent<Renderer>();
+        pinRenderer = GetComponent<Renderer>();
     }
 
     private void OnMouseDown() {
@@ -23,7 +23,7 @@ public class PianoPin : MonoBehaviour, IPuzzlePart {
     }
 
     public void UpdateMaterial() {
-        color.material = toggled ? on : off;
+        pinRenderer.material = toggled ? on : off;
         // Every change of material reports to the puzzle, so main must be set by Init before the
         // first click.
         main.OnUpdate(null);

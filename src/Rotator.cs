@@ -68,10 +68,10 @@ public class Rotator : BaseComponent
 
 		screenPoint = Camera.main.WorldToScreenPoint(transform.position);
 
-		Vector3 vector3 = Input.mousePosition - screenPoint;
+		Vector3 pointerOffset = Input.mousePosition - screenPoint;
 
 		// Pointer angle around the object's screen centre, in degrees from -180 to 180.
-		angle = Mathf.Atan2(vector3.y, vector3.x) * Mathf.Rad2Deg;
+		angle = Mathf.Atan2(pointerOffset.y, pointerOffset.x) * Mathf.Rad2Deg;
 		dragging = true;
         moved = false;
 
@@ -140,9 +140,9 @@ public class Rotator : BaseComponent
 		{
 			float initialAngle = angle;
 
-			Vector3 vector3 = Input.mousePosition - screenPoint;
+			Vector3 pointerOffset = Input.mousePosition - screenPoint;
 
-			angle = Mathf.Atan2(vector3.y, vector3.x) * Mathf.Rad2Deg;
+			angle = Mathf.Atan2(pointerOffset.y, pointerOffset.x) * Mathf.Rad2Deg;
             // DeltaAngle stays within -180 to 180, so crossing the Atan2 seam does not jump a full
             // turn.
             float deltaAngle = Mathf.DeltaAngle(angle, initialAngle);

@@ -96,10 +96,10 @@ public class Touchable : BaseComponent
 				break;
 			
 			case TouchableType.Pickable:
-				var hintT = gameObject.transform.Find("HintLocation");
+				var hintLocation = gameObject.transform.Find("HintLocation");
 				// A child called HintLocation, if present, sets where the item flies from.
-				hintT = hintT == null ? gameObject.transform : hintT;
-				var pos = Utils.WorldToCanvasPosition(hintT.position);
+				hintLocation = hintLocation == null ? gameObject.transform : hintLocation;
+				var pos = Utils.WorldToCanvasPosition(hintLocation.position);
 				Inventory.instance.CollectItem(itemId, pos);
 				break;
 		
