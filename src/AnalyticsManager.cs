@@ -145,7 +145,7 @@ public class AnalyticsManager : MonoBehaviour
 
             Analytics.CustomEvent(eventId, data);
         }
-        catch (Exception e)
+        catch (Exception)
         {                        
         }
     }

@@ -18,7 +18,7 @@ public class BackyardView : Puzzle {
     public Draggable metalDetector;
 
     private float currentBlinkSpeed = 0.5f;
-    private Vector2 markPosition = new Vector3(-6.48506f, 2.03f);
+    private Vector2 markPosition = new Vector2(-6.48506f, 2.03f);
     private float blinkSpeed = 0.4f;
     private float markDistance;
 

@@ -208,7 +208,7 @@ public class ChapterManager : MonoBehaviour
             SceneManager.SetActiveScene(scenes[currentChapter - 1]);
             EventManager.FireSystemEvent(EventManager.SystemEventType.ChapterSwitched, chapters[currentChapter - 1]);
         }
-        catch (System.Exception e)
+        catch (System.Exception)
         { }
     }
 

@@ -42,7 +42,6 @@ public class CollectAllBox : MonoBehaviour
 
     public void SetValue(int n = 0)
     {
-        Color c = Color.white;
     }
 
     public void Show(bool instant = false, float delay = 0)

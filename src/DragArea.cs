@@ -22,7 +22,7 @@ public class DragArea : BaseComponent
 
         isDragging = true;
         moved = false;
-        startPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z);
+        startPosition = Input.mousePosition;
         DispatchEvent(BaseComponent.ComponentEventType.Start);
     }
 
@@ -57,7 +57,7 @@ public class DragArea : BaseComponent
     {
         if (isDragging)
         {
-            Vector3 currentPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Input.mousePosition.z);
+            Vector3 currentPosition = Input.mousePosition;
             Vector3 offset = (currentPosition - startPosition) * sensitivity;
             // Moves the reference point every frame, so each event carries only that frame's
             // movement, not the total.

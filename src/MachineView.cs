@@ -118,7 +118,7 @@ public class MachineView : Puzzle {
     void ShowCombo() {
         // Lights blink one second apart, e.g. a 4-step combo starts blinks at 0, 1, 2 and 3 s.
         for(int i = 0; i < combos[currentCombo].Length; i ++) {
-            machineLights[combos[currentCombo][i]].Blink(i*1f);
+            machineLights[combos[currentCombo][i]].Blink(i);
         }
 
         // Input is ignored for as many seconds as the combo has steps; the last blink still has

@@ -46,7 +46,7 @@ public class Slider : BaseComponent
         targetPosition = transform.localPosition;
 
         direction = endPosition - startPosition;
-		distance = (direction).magnitude;
+		distance = direction.magnitude;
         
 		if (splitSnap)
         {
