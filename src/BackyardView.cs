@@ -17,7 +17,7 @@ public class BackyardView : Puzzle {
     public GameObject greenLight;
     public Draggable metalDetector;
 
-    private float currentBlinkSpeed = 0.5f;
+    private float currentBlinkSpeed = BLINK_SPEED_MIN;
     private Vector2 markPosition = new Vector2(-6.48506f, 2.03f);
     private float blinkSpeed = 0.4f;
     private float markDistance;
@@ -54,7 +54,7 @@ public class BackyardView : Puzzle {
             redLight.SetActive(false);
             Blink(greenLight);
         } else if (markDistance > GREEN_LIGHT_THRESHHOLD && !redLight.activeSelf) {
-            currentBlinkSpeed = 0.5f;
+            currentBlinkSpeed = BLINK_SPEED_MIN;
             greenLight.SetActive(false);
             redLight.SetActive(true);
             Blink(redLight);

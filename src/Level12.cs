@@ -1154,7 +1154,7 @@ public class Level12 : Level
         heli.GetComponent<Animator>().SetTrigger("LandTrigger");
 
         // Consumes the final hint item once it has been used to call the heli.
-        Inventory.instance.RemoveItemOfType("HintNumbersFinal12");
+        Inventory.instance.RemoveItemOfType(FINAL_HINT);
 
         LeanTween.alpha(heliShadow, 1f, 2.66f);
         caseUseTarget.Enable(true, true);

@@ -201,7 +201,7 @@ public class MachineView : Puzzle {
         if(!canSkip) { return; }
         // Skipping lights all four green lamps, but the machine completes only if all fuses are
         // already in.
-        for(int i = 0; i < 4; i ++) {
+        for(int i = 0; i < combos.Length; i ++) {
             ToggleGreenLight(i, true);
         }
 
