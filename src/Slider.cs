@@ -173,7 +173,7 @@ public class Slider : BaseComponent
         LeanTween.moveLocal(gameObject, tapEndPosition, reactionSpeed).setEase(LeanTweenType.easeOutCubic).setOnUpdate(UpdateTapReaction).setOnComplete(GoBack);
     }
 
-    private void UpdateTapReaction(float obj)
+    private void UpdateTapReaction(float ratio)
     {
         smoothing = 0;
         UpdateProgress();
